@@ -20,7 +20,7 @@ namespace Renlelia.StatementProcessor
         }
         public override Object Process(Context context)
         {
-            return Value as object;
+            return Value as Object;
         }
         public override String Code
         {

@@ -15,7 +15,7 @@ namespace Renlelia.StatementProcessor
         public String EntityName
         {
             get { return entityName; }
-            private set { entityName = value; }
+            internal set { entityName = value; }
         }
 
         private Object result;

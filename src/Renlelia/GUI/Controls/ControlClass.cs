@@ -1,10 +1,6 @@
 using Renlelia.StatementProcessor;
 using Renlelia.Types.Generics;
 using Pelvira;
-using Pelvira.DatabaseServices;
-using Pelvira.DatabaseServices.StandardObjects;
-using Pelvira.Geometry;
-using Pelvira.Runtime;
 using System;
 using System.ComponentModel;
 using System.Drawing;
