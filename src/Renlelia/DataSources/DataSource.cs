@@ -455,8 +455,8 @@ namespace Renlelia.DataSources
 					context.GetEntity("PI").Value = Math.PI;
 
 					// Every trigonometric input is taken in degrees: SIN(30) computes
-					// sin(30/180·π) = 0.5. SQRT converts the same way.
-					context.GetEntity("SQRT").Value = new StatementFunction(x => Math.Sqrt(Pelvira.Util.ToDoubleEx(x[0].Value.ToString(), 0) / 180 * Math.PI));
+					// sin(30/180·π) = 0.5.
+					context.GetEntity("SQRT").Value = new StatementFunction(x => Math.Sqrt(Pelvira.Util.ToDoubleEx(x[0].Value.ToString(), 0)));
 					context.GetEntity("SIN").Value = new StatementFunction(x => Math.Sin(Pelvira.Util.ToDoubleEx(x[0].Value.ToString(), 0) / 180 * Math.PI));
 					context.GetEntity("COS").Value = new StatementFunction(x => Math.Cos(Pelvira.Util.ToDoubleEx(x[0].Value.ToString(), 0) / 180 * Math.PI));
 					context.GetEntity("TAN").Value = new StatementFunction(x => Math.Tan(Pelvira.Util.ToDoubleEx(x[0].Value.ToString(), 0) / 180 * Math.PI));

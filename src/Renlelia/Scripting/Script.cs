@@ -177,7 +177,7 @@ class Main{" + code + "}";
 
 				System.CodeDom.Compiler.CompilerResults results = provider.CompileAssemblyFromSource(parameters, code);
 
-				if (results.Errors.Count == 0)
+				if (!results.Errors.HasErrors)
 				{
 					Type t = results.CompiledAssembly.GetType("Main");
 
@@ -193,8 +193,8 @@ class Main{" + code + "}";
 					{
 						errs += e.ToString() + System.Environment.NewLine;
 					}
-					// All compiler messages, warnings included, are joined into one exception, so
-					// any warning also makes the script fail.
+					// All compiler messages, warnings included, are joined into one exception;
+					// only errors make the script fail.
 					throw new ArgumentException(errs);
 				}
 			}

@@ -118,13 +118,14 @@ namespace Renlelia.StatementProcessor
 			{
 				if (unknownEntityRequest != null)
 				{
-					// Handlers are tried in subscription order; the first non-null result wins and
+					// Handlers are tried in subscription order; the first non-null Result wins and
 					// is returned without being cached in fields.
 					foreach (Delegate a in unknownEntityRequest.GetInvocationList())
 					{
-						object r = a.DynamicInvoke(new object[] { this, name });
-						if (r != null)
-							return (Object)r;
+						UnknownEntityRequestEventArgs args = new UnknownEntityRequestEventArgs(name);
+						a.DynamicInvoke(this, args);
+						if (args.Result != null)
+							return args.Result;
 					}
 				}
 				// When no handler answers, an empty object is stored under the name, so later
