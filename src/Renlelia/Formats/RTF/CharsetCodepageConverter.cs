@@ -55,6 +55,9 @@ namespace Renlelia.Formats.RTF
             add(238, 1250);
             add(254, 437);
             add(255, 850);
+            // UTF-8, the system code page under Mono, is known as the default charset 1, while
+            // charset 1 still maps back to code page 0.
+            cp2cs[65001] = 1;
         }
 
         /// <summary>

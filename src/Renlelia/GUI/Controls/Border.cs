@@ -66,9 +66,9 @@ namespace Renlelia.GUI.Controls
 		Top = 4,
 		/// <summary>Border at downside</summary>
 		Bottom = 8,
-		/// <summary>Diagonal '\'</summary>
-		NESWDiagonal = 16,
 		/// <summary>Diagonal '/'</summary>
+		NESWDiagonal = 16,
+		/// <summary>Diagonal '\'</summary>
 		NWSEDiagonal = 32,
 		/// <summary>Internal horizontal lines</summary>
 		InternalHorizontal = 64,

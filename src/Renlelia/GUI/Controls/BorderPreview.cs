@@ -309,6 +309,34 @@ namespace Renlelia.GUI.Controls
 					}
 					e.Graphics.DrawLine(pen, Width / 2, 10, Width / 2, Height - 10);
 				}
+				else
+				{
+					// Without internal lines the diagonals are shown: NESW from the top-right to
+					// the bottom-left corner, NWSE from the top-left to the bottom-right one.
+					if ((this.borders & Borders.NESWDiagonal) != 0)
+					{
+						pen.Color = Color.Black;
+						pen.DashStyle = DashStyle.Solid;
+					}
+					else
+					{
+						pen.Color = Color.Gray;
+						pen.DashStyle = DashStyle.Dot;
+					}
+					e.Graphics.DrawLine(pen, Width - 10, 10, 10, Height - 10);
+
+					if ((this.borders & Borders.NWSEDiagonal) != 0)
+					{
+						pen.Color = Color.Black;
+						pen.DashStyle = DashStyle.Solid;
+					}
+					else
+					{
+						pen.Color = Color.Gray;
+						pen.DashStyle = DashStyle.Dot;
+					}
+					e.Graphics.DrawLine(pen, 10, 10, Width - 10, Height - 10);
+				}
 
 				// Zone outlines appear only in the designer; the 20-pixel edge bands match the hit
 				// tests in OnMouseClick.

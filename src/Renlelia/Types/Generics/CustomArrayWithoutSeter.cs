@@ -133,10 +133,9 @@ namespace Renlelia.Types.Generics
 		/// <exception cref="ArgumentOutOfRangeException">Недопустимый индекс</exception>
 		public virtual void CopyTo(T[] array, Int32 arrayIndex)
 		{
-			// Passes only when array.Length + arrayIndex equals Count, so with a non-zero index
-			// the copy writes past the array end.
+			// Rejects a destination without room for Count items after arrayIndex.
 			Int32 count = Count;
-			if (array.Length + arrayIndex != Count)
+			if (array.Length - arrayIndex < count)
 				throw new ArgumentOutOfRangeException("arrayIndex");
 
 			for (Int32 i = 0; i < count; ++i)
@@ -151,10 +150,10 @@ namespace Renlelia.Types.Generics
 		/// <exception cref="ArgumentOutOfRangeException">Недопустимый индекс</exception>
 		public virtual void CopyTo(Array array, Int32 arrayIndex)
 		{
-			// Same length rule as the generic overload; elements are written through
+			// Same room check as the generic overload; elements are written through
 			// Array.SetValue.
 			Int32 count = Count;
-			if (array.Length + arrayIndex != Count)
+			if (array.Length - arrayIndex < count)
 				throw new ArgumentOutOfRangeException("arrayIndex");
 
 			for (Int32 i = 0; i < count; ++i)
