@@ -74,7 +74,7 @@ namespace Pelvira.Controls.BranelorPropertyGrid.Secondary
             SetTitleCheckBoxVisible(isTitleCheckBoxVisible);
             _titleControl.Anchor = AnchorStyles.Top | AnchorStyles.Left;
             _titleControl.MouseDown += new MouseEventHandler(title_MouseDown);
-            _titleCheckBox.MouseDown += new MouseEventHandler(title_CheckBoxMouseDown);
+            _titleCheckBox.CheckedChanged += new EventHandler(title_CheckBoxCheckedChanged);
             parentControlCollection.Add(_titleControl);
             parentControlCollection.Add(_titleCheckBox);
             _titleControl.Show();
@@ -92,6 +92,10 @@ namespace Pelvira.Controls.BranelorPropertyGrid.Secondary
             // title. With a 20 px title and rows of 18 px, a coordY of startY+30 falls in the
             // first visible row.
             int resultY = _startY + _titleHeight;
+            if (coordY < resultY)
+            {
+                return -1; // Inside the title
+            }
             for (int i = 0; i < _rows.Count; ++i)
             {
                 if (_rows[i].IsVisible())
@@ -491,10 +495,9 @@ namespace Pelvira.Controls.BranelorPropertyGrid.Secondary
         }
 
         // CheckBox Event
-        private void title_CheckBoxMouseDown(object sender, MouseEventArgs e)
+        private void title_CheckBoxCheckedChanged(object sender, EventArgs e)
         {
-            // Reads Checked on MouseDown, before the checkbox toggles itself, so the stored state
-            // is the value from before the click.
+            // Read after the checkbox has toggled, so the stored state is what the box shows.
             SetEnabled(_titleCheckBox.Checked);
         }
         public string GetCategoryName()
