@@ -422,6 +422,8 @@ namespace Renlelia.GUI.Controls
 			imageAtrr.SetColorMatrix(cm);
 
 			Borders = CheckButtonBorders.All;
+			// A click changes the state unless turned off, as the DefaultValue of the property says.
+			CheckStateAutochange = true;
 		}
 		/// <summary>
 		/// Освобождает все ресурсы, занятые экземпляром.
