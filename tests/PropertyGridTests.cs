@@ -42,9 +42,9 @@ namespace Tests
 
 		public class Settings
 		{
-			[Category("Text")] public string Name { get; set; } = "n";
+			[Category("Text"), Description("Name of it")] public string Name { get; set; } = "n";
 			[Category("Text")] public int Count { get; set; } = 5;
-			[Category("Text"), Description("Is it on")] public bool On { get; set; }
+			[Category("Text")] public bool On { get; set; }
 			[Category("Text")] public string Fixed { get { return "f"; } }
 			[Category("Numbers")] public double Ratio { get; set; } = 1.5;
 			[Category("Numbers")] public Kind Kind { get; set; }
@@ -106,8 +106,11 @@ namespace Tests
 				Assert.Equal("f", Editor(grid, "Fixed").Text);
 				Assert.False(Editor(grid, "Fixed").Enabled);
 
-				UI.Mouse(Title(grid, "On"), "OnMouseDown", 5, 5);
-				Assert.Contains(grid.Controls.OfType<Label>(), x => x.Text == "Is it on");
+				// A click on a row shows its description; one on a category title finds no row.
+				UI.Mouse(Title(grid, "Name"), "OnMouseDown", 5, 5);
+				Assert.NotNull(Title(grid, "Name of it"));
+				UI.Mouse(grid, "OnMouseDown", 30, Title(grid, "Text").Top - 1);
+				Assert.Null(Title(grid, "Name of it"));
 			}
 		}
 
