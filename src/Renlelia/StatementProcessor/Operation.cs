@@ -1600,43 +1600,6 @@ namespace Renlelia.StatementProcessor
                     }
 
                 case Operations.Module:
-                    {
-                        Object f = First.Process(context);
-                        Object s = Second.Process(context);
-                        object fv = f.Value;
-                        object sv = s.Value;
-                        // unwrap
-                        while (fv is Object || fv is Object[])
-                        {
-                            if (fv is Object)
-                                fv = (fv as Object).Value;
-                            else
-                                fv = (fv as Object[])[0];
-
-                        }
-                        while (sv is Object || sv is Object[])
-                        {
-                            if (sv is Object)
-                                sv = (sv as Object).Value;
-                            else
-                                sv = (sv as Object[])[0];
-                        }
-
-                        // The remainder follows the type rules of division: a bool counts 1 or 0,
-                        // int with int stays int and throws DivideByZeroException on a zero
-                        // divisor, float or double gives a double.
-                        if (fv is bool)
-                            fv = (bool)fv ? 1 : 0;
-                        if (sv is bool)
-                            sv = (bool)sv ? 1 : 0;
-                        if (fv is int && sv is int)
-                            return (int)fv % (int)sv;
-                        if ((fv is int || fv is float || fv is double) && (sv is int || sv is float || sv is double))
-                            return Convert.ToDouble(fv) % Convert.ToDouble(sv);
-
-                        return (double)Double.NaN;
-                    }
-
                 case Operations.And:
                 case Operations.Or:
                     {
@@ -1661,12 +1624,27 @@ namespace Renlelia.StatementProcessor
                                 sv = (sv as Object[])[0];
                         }
 
-                        // A bool is taken as it is and a number is true when it is not zero.
-                        bool fb = fv is bool ? (bool)fv : Convert.ToDouble(fv) != 0;
-                        bool sb = sv is bool ? (bool)sv : Convert.ToDouble(sv) != 0;
-                        if (Type == Operations.And)
-                            return fb && sb;
-                        return fb || sb;
+                        // And and Or take a bool as it is and a number as true when it is not zero.
+                        if (Type != Operations.Module)
+                        {
+                            bool fb = fv is bool ? (bool)fv : Convert.ToDouble(fv) != 0;
+                            bool sb = sv is bool ? (bool)sv : Convert.ToDouble(sv) != 0;
+                            return Type == Operations.And ? fb && sb : fb || sb;
+                        }
+
+                        // The remainder follows the type rules of division: a bool counts 1 or 0,
+                        // int with int stays int and throws DivideByZeroException on a zero
+                        // divisor, float or double gives a double.
+                        if (fv is bool)
+                            fv = (bool)fv ? 1 : 0;
+                        if (sv is bool)
+                            sv = (bool)sv ? 1 : 0;
+                        if (fv is int && sv is int)
+                            return (int)fv % (int)sv;
+                        if ((fv is int || fv is float || fv is double) && (sv is int || sv is float || sv is double))
+                            return Convert.ToDouble(fv) % Convert.ToDouble(sv);
+
+                        return (double)Double.NaN;
                     }
 
                 case Operations.GetElement:
