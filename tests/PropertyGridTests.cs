@@ -115,6 +115,20 @@ namespace Tests
 		}
 
 		[Fact]
+		public void SortingSignsOrderTheRows()
+		{
+			BranelorPropertyGrid grid = Grid(new Settings());
+			grid.SortingSigns = new[] { "pi", "po", "n" };
+			using (UI.Show(grid))
+			{
+				Assert.True(Title(grid, "Pick").Top < Title(grid, "Point").Top);
+				Assert.True(Title(grid, "Numbers").Top < Title(grid, "Text").Top);
+				Assert.NotNull(Title(grid, "Name"));
+				Assert.Null(Title(grid, "Ratio"));
+			}
+		}
+
+		[Fact]
 		public void EditsAreWrittenToTheObject()
 		{
 			Settings settings = new Settings();
