@@ -35,6 +35,8 @@ namespace Tests
 						service.CloseDropDown();
 					}
 				};
+				// Only the editor service is given.
+				Assert.Null(provider.GetService(typeof(Form)));
 				service.DropDownControl(list);
 				return list.SelectedItem;
 			}
@@ -58,6 +60,17 @@ namespace Tests
 			[Category("Text")] public string Name { get; set; } = "o";
 			[Category("Text")] public int Count { get; set; } = 5;
 			public string Note { get; set; }
+		}
+
+		[TypeConverter(typeof(ExpandableObjectConverter))]
+		public class Box
+		{
+			public Point Corner { get; set; } = new Point(3, 4);
+		}
+
+		public class Outer
+		{
+			public Box Box { get; set; } = new Box();
 		}
 
 		private static Label Title(BranelorPropertyGrid grid, string text)
@@ -222,6 +235,20 @@ namespace Tests
 
 				UI.Mouse(grid, "OnMouseDown", 3, Title(grid, "Point").Top + 5);
 				Assert.False(Title(grid, "X").Visible);
+			}
+
+			// Closing a row closes the rows opened under it too.
+			BranelorPropertyGrid nested = Grid(new Outer());
+			using (UI.Show(nested))
+			{
+				UI.Mouse(nested, "OnMouseDown", 3, Title(nested, "Box").Top + 5);
+				UI.Mouse(nested, "OnMouseDown", 15, Title(nested, "Corner").Top + 5);
+				Assert.True(Title(nested, "X").Visible);
+				UI.Mouse(nested, "OnMouseDown", 3, Title(nested, "Box").Top + 5);
+				Assert.False(Title(nested, "X").Visible);
+				UI.Mouse(nested, "OnMouseDown", 3, Title(nested, "Box").Top + 5);
+				Assert.True(Title(nested, "Corner").Visible);
+				Assert.False(Title(nested, "X").Visible);
 			}
 		}
 	}

@@ -34,6 +34,7 @@ namespace Tests
 			List<string> items = new List<string> { "item10", "item2", "", "item1a" };
 			items.Sort(new NaturalComparer());
 			Assert.Equal(new[] { "", "item1a", "item2", "item10" }, items);
+			Assert.True(Util.CompareStrDigit("v1000000000", "v999999999") > 0);
 			Assert.Equal(4, Util.FirstOrDefault(new[] { 1, 4, 6 }, x => x > 3, -1));
 			Assert.Equal(-1, Util.FirstOrDefault(new[] { 1 }, x => x > 3, -1));
 		}

@@ -163,22 +163,20 @@ namespace Pelvira
                 return 1;
             }
 
-            int number1 = 0, number2 = 0, i1 = 0, i2 = 0;
+            int i1 = 0, i2 = 0;
             while (i1 < s1.Length && i2 < s2.Length)
             {
                 // When both sides have digits at the current positions, the whole runs are
                 // compared. A longer run ranks higher, and runs of equal length compare digit by
-                // digit, so "a9" < "a10".
+                // digit, so "a9" < "a10". Runs are compared as text, so no run is too long.
                 if (Char.IsDigit(s1[i1]) && Char.IsDigit(s2[i2]))
                 {
-                    number1 = Convert.ToInt16(s1[i1]);
-                    i1++;
-                    while (i1 < s1.Length && Char.IsDigit(s1[i1])) { number1 = number1 * 10 + Convert.ToInt16(s1[i1]); i1++; }
-                    number2 = Convert.ToInt16(s2[i2]);
-                    i2++;
-                    while (i2 < s2.Length && Char.IsDigit(s2[i2])) { number2 = number2 * 10 + Convert.ToInt16(s2[i2]); i2++; }
-                    if (number1 < number2) { return -1; }
-                    if (number1 > number2) { return 1; }
+                    int start1 = i1, start2 = i2;
+                    while (i1 < s1.Length && Char.IsDigit(s1[i1])) { i1++; }
+                    while (i2 < s2.Length && Char.IsDigit(s2[i2])) { i2++; }
+                    int compare = i1 - start1 != i2 - start2 ? (i1 - start1) - (i2 - start2) : String.CompareOrdinal(s1, start1, s2, start2, i1 - start1);
+                    if (compare < 0) { return -1; }
+                    if (compare > 0) { return 1; }
                 }
                 else
                 {
@@ -239,7 +237,7 @@ namespace Pelvira
             for (int i = 0; i < index.Length; i++)
             {
                 rez *= alphaSize;
-                if (index[i] - alphaBase > alphaSize)
+                if (index[i] - alphaBase < 0 || index[i] - alphaBase >= alphaSize)
                 {
                     throw new ArgumentOutOfRangeException("Invalid string char. All chars mast be from " + 'A' + " to " + 'Z' + ".");
                 }

@@ -28,9 +28,8 @@ namespace Pelvira.Controls.BranelorPropertyGrid.Secondary
         /// <returns>service object</returns>
         public object GetService(Type serviceType)
         {
-            // Every service type gets the same editor service, so callers must check the returned
-            // object's type themselves.
-            return _service;
+            // Only the editor service is given; any other type gets null.
+            return serviceType == typeof(IWindowsFormsEditorService) ? _service : null;
         }
 
         #region private members

@@ -312,8 +312,8 @@ namespace Pelvira.Controls.BranelorPropertyGrid.Secondary
                 {
                     h = _rows[i].GetHeight();
                     resultY += h;
-                    // resultY is relative here and _startY is added for the test. In the child
-                    // relayout below, however, resultY is passed to SetXY without _startY.
+                    // resultY is relative here; _startY is added for the test and for the child
+                    // relayout below.
                     if (resultY + _startY > coordY)
                     {
                         if (_rows[i].HasChilds())
@@ -334,15 +334,16 @@ namespace Pelvira.Controls.BranelorPropertyGrid.Secondary
                             // relies on children being added after their parent.
                             for (int j = i + 1; j < _rows.Count; ++j)
                             {
-                                // Only direct children are toggled. Grandchildren of a collapsed
-                                // row keep their visibility.
-                                if (parent == _rows[j].GetParentRow())
+                                // Direct children are toggled. Closing also hides and closes the
+                                // rows under a hidden one, so no grandchild stays shown.
+                                if (parent == _rows[j].GetParentRow() || (!makeVisible && _rows[j].GetParentRow() != null && !_rows[j].GetParentRow().IsVisible()))
                                 {
                                     _rows[j].SetVisible(makeVisible);
+                                    _rows[j].SetOpened(false);
                                 }
                                 if (_rows[j].IsVisible())
                                 {
-                                    _rows[j].SetXY(_rows[j].GetX(), resultY);
+                                    _rows[j].SetXY(_rows[j].GetX(), _startY + resultY);
                                     resultY += _rows[j].GetHeight();
                                 }
                             }

@@ -24,6 +24,8 @@ namespace Pelvira.Controls.BranelorPropertyGrid.Secondary
 
         private void button_Click(object sender, EventArgs e)
         {
+            // The dialog starts at the current colour, so confirming it keeps that colour.
+            cd.Color = btn.BackColor;
             DialogResult dres = cd.ShowDialog();
             // Only OK or Yes commit. Cancelling leaves both the button and the property unchanged.
             if (dres == DialogResult.OK || dres == DialogResult.Yes)
