@@ -29,6 +29,15 @@ namespace Tests
 			Assert.Equal("ab", Eval("\"a\"+\"b\""));
 			Assert.Equal("True", Eval("1<2"));
 			Assert.Equal("False", Eval("!(1==1)"));
+			// Equal priorities group from the left however long the chain, and a sign binds to
+			// its own operand wherever it stands.
+			Assert.Equal("-8", Eval("1-2-3-4"));
+			Assert.Equal("4", Eval("64/4/2/2"));
+			Assert.Equal("-5", Eval("2+-3-4"));
+			Assert.Equal("-10", Eval("(-5)*2"));
+			Assert.Equal("0", Eval("-(1+2)+3"));
+			Assert.Equal("True", Eval("!(\"\")"));
+			Assert.Equal("False", Eval("!(\"a\")"));
 		}
 
 		[Fact]
@@ -45,6 +54,7 @@ namespace Tests
 			Context context = new Context();
 			context.GetEntity("f").Value = new StatementFunction(args => args.Length);
 			Assert.Equal("3", Eval("f(1;2;3)", context));
+			Assert.Equal("2", Eval("f(-1; 2)", context));
 			Assert.Equal("2", Eval("(1;2;3)[1]"));
 			Assert.Equal("b", Eval("\"abc\"[1]"));
 		}
@@ -78,6 +88,8 @@ namespace Tests
 			Context context = new Context();
 			context.UnknownEntityRequest += (sender, e) => e.Result = owner;
 			Assert.Equal("field b", Eval("a.b", context));
+			Assert.Equal("field b", Eval("(a).b", context));
+			Assert.Equal("field c", Eval("a. c", context));
 		}
 
 		[Fact]

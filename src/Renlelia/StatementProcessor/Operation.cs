@@ -135,19 +135,16 @@ namespace Renlelia.StatementProcessor
             {
 				// The match covers leading whitespace, an optional sign and the opening
 				// parenthesis, or a parenthesis followed by a sign. For example, "-(" or "(+".
-				rx = new Regex(@"^\s*(?:(?:[\!\+-]?\()|(?:\([\+-]?))");
-				m = rx.Match(code);
+				m = Regex.Match(code, @"^\s*(?:(?:[\!\+-]?\()|(?:\([\+-]?))");
 				if (m.Success)
 				{
-					// pc is the whole matched prefix. Its length is the offset at which the inner
-					// expression starts.
+					// pc is the whole matched prefix, sign included. Its length is the offset at
+					// which the inner expression starts.
 					string pc = m.Groups[0].Value;
-					// Only the first character is checked for a sign. A prefix that begins with
-					// whitespace keeps its sign inside pc.
-					if (pc[0] == '-' || pc[0] == '+' || pc[0] == '!')
+					// The first character after any whitespace may be a sign.
+					if (pc.TrimStart()[0] == '-' || pc.TrimStart()[0] == '+' || pc.TrimStart()[0] == '!')
 					{
-						unary = pc[0];
-						pc = pc.Substring(1);
+						unary = pc.TrimStart()[0];
 					}
 
 					// The inner expression is parsed from just after the prefix. Its own Code
@@ -189,14 +186,13 @@ namespace Renlelia.StatementProcessor
                 // Group 1 is the token without its leading whitespace, which is the text to
                 // interpret.
                 string s = m.Groups[1].Value;
-                // A sign is cut from both the token and code. i then counts only the token,
-                // because code itself is now one character shorter.
+                // A sign is cut from the token. i counts the whole match, sign included, so Code
+                // covers all that was read.
                 if (s[0] == '-' || s[0] == '+' || s[0] == '!')
                 {
                     unary = s[0];
                     s = s.Substring(1);
-                    code = code.Substring(1);
-                    i += s.Length;
+                    i = m.Groups[0].Length;
                 }
                 else
                     i = m.Groups[0].Length;
@@ -356,13 +352,13 @@ namespace Renlelia.StatementProcessor
                             // arguments.
                             operation = "";
                             break;
-                        // Field access. The name is matched with the current rx, so it may be a
-                        // quoted string as well as an identifier, and then has to start with a
-                        // letter or a quote.
+                        // Field access. The name is matched with the value pattern rx, so it may be
+                        // a quoted string as well as an identifier, and then has to start with a
+                        // letter or a quote. Whitespace before it is skipped.
                         case '.':
                             ++i;
                             m = rx.Match(code.Substring(i));
-                            string fieldname = m.Groups[0].Value;
+                            string fieldname = m.Groups[1].Value;
                             
                             if (!Char.IsLetter(fieldname[0]) && fieldname[0]!='"')
                                 throw new ArgumentException("invalid field name "+fieldname);
@@ -490,6 +486,25 @@ namespace Renlelia.StatementProcessor
                     First = Second;
                     Second = eSS;
                     Type = esType;
+
+                    // The left part takes the same turn while its right operand is again an
+                    // operation of equal or lower priority, so 1-2+3-4 is ((1-2)+3)-4.
+                    for (Operation l = First as Operation; l.Second is Operation && (l.Second as Operation).First != null &&
+                        (l.Second as Operation).Type != Operations.None && ((l.Second as Operation).Type & (Operations)0xf0) <= (l.Type & (Operations)0xf0); l = l.First as Operation)
+                    {
+                        Operation r = l.Second as Operation;
+                        Statement rS = r.Second;
+                        Operations rType = r.Type;
+                        string ro = r.operation;
+                        r.Second = r.First;
+                        r.First = l.First;
+                        r.Type = l.Type;
+                        r.operation = l.operation;
+                        l.First = r;
+                        l.Second = rS;
+                        l.Type = rType;
+                        l.operation = ro;
+                    }
 
                     (First as Operation).Code = First.ToString();
                     if (Second is Operation)
@@ -1585,7 +1600,8 @@ namespace Renlelia.StatementProcessor
                                 fv = (fv as Object[])[0];
 
                         }
-                        // A bool is negated, and a number gives true exactly when it is zero.
+                        // A bool is negated, and a number gives true exactly when it is zero, a
+                        // string when it is empty, any other value when it is null.
                         if (fv is bool)
                             return !(bool)fv;
                         if (fv is int)
@@ -1595,8 +1611,8 @@ namespace Renlelia.StatementProcessor
                         if (fv is double)
                             return (double)fv == 0;
                         if (fv is string)
-                            return !string.IsNullOrEmpty((string)fv);
-                        return !(fv == null);
+                            return string.IsNullOrEmpty((string)fv);
+                        return fv == null;
                     }
 
                 case Operations.Module:
