@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using Renlelia.DataSources;
 using Xunit;
 
@@ -6,6 +8,7 @@ namespace Tests
 {
 	public class DataSourceTests
 	{
+		[Serializable]
 		private class Owner : IDataSourceOwner { }
 
 		private static DataSource.Item Cell(DataSource source, int record, int item)
@@ -32,6 +35,8 @@ namespace Tests
 			DataSource.Item cell = Cell(source, 0, 0);
 			cell.BackValue = "=SIN(30)";
 			Assert.Equal(0.5, double.Parse(cell.FrontValue), 10);
+			cell.BackValue = "=ROUND(2.6)";
+			Assert.Equal("3", cell.FrontValue);
 			cell.BackValue = "=SQRT(16)";
 			Assert.Equal("4", cell.FrontValue);
 			cell.BackValue = "=IF(1>2;\"yes\";\"no\")";
@@ -86,6 +91,15 @@ namespace Tests
 			Assert.Equal("proxy", Cell(proxy, 0, 0).FrontValue);
 			Assert.Equal("host", Cell(host, 0, 0).FrontValue);
 			Assert.Same(Cell(host, 1, 0), Cell(proxy, 1, 0));
+
+			// A proxy with overridden cells can be saved and read back.
+			using (MemoryStream stream = new MemoryStream())
+			{
+				BinaryFormatter formatter = new BinaryFormatter();
+				formatter.Serialize(stream, proxy);
+				stream.Position = 0;
+				Assert.Equal("proxy", Cell((DataSourceProxy)formatter.Deserialize(stream), 0, 0).FrontValue);
+			}
 		}
 
 		[Fact]

@@ -12,6 +12,8 @@ namespace Tests
 			Node node = Node.Parse(@"{\rtf1\ansi\ansicpg1251\b \'cf\'f0\'e8\b0  world\par}");
 			Assert.Equal("При world", node.PlainText);
 			Assert.Equal(1251, CharsetCodepageConverter.CodepageByCharset(204));
+			// A nested group reads its escapes through the code page of the document.
+			Assert.Equal("При", Node.Parse(@"{\rtf1\ansi\ansicpg1251{\b \'cf\'f0\'e8}}").PlainText);
 		}
 
 		[Fact]
@@ -30,6 +32,13 @@ namespace Tests
 			Assert.StartsWith("new ", copy.PlainText);
 			copy.RemoveFragment(1);
 			Assert.False(copy.PlainText.StartsWith("new "));
+
+			// Removing tags inside a nested group shows in the plain text of the whole document.
+			Node hidden = Node.Parse(@"{\rtf1 a{\v b}}");
+			Assert.Equal(@"{\rtf1 a{\v b}}", hidden.ToString());
+			Assert.Equal("a", hidden.PlainText);
+			hidden.RemoveAllTags("v");
+			Assert.Equal("ab", hidden.PlainText);
 		}
 
 		[Fact]
@@ -47,10 +56,12 @@ namespace Tests
 		public void EscapingAndErrors()
 		{
 			Assert.Equal(@"a\{b\}\\c", new Plain("a{b}\\c").ToString());
+			Assert.Equal(@"a\tab \{\par \}", new Plain("a\t{\n}").ToString(true));
 			Assert.Equal(@"\fs-24", Tag.Parse(@"\fs-24").ToString());
 			Assert.Equal(-24, Tag.Parse(@"\fs-24").Parameter);
 			Assert.Throws<FormatException>(() => Tag.Parse("fs"));
 			Assert.Null(Node.Parse("hello", true));
+			Assert.Null(Node.Parse("{\\rtf1 a\n", true));
 			Assert.Throws<FormatException>(() => Node.Parse("hello"));
 		}
 	}

@@ -54,6 +54,18 @@ namespace Tests
 			array.CopyTo(copy, 1);
 			Assert.Equal(new[] { null, "a", "c" }, copy);
 			Assert.Throws<ArgumentOutOfRangeException>(() => array.CopyTo(copy, 2));
+
+			// A handler may replace the value it is told about, once.
+			int raised = 0;
+			array.ValueUpdated += (sender, e) =>
+			{
+				if (raised++ == 0)
+					e.Value = e.Value.ToUpper();
+			};
+			array[0] = "d";
+			Assert.Equal("D", array[0]);
+			Assert.Equal("D", updated.Value);
+			Assert.Equal(1, raised);
 		}
 
 		[Fact]

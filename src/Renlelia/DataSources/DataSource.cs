@@ -478,7 +478,7 @@ namespace Renlelia.DataSources
 						if (x.Length == 0)
 							return Double.NaN;
 						if (x.Length < 2)
-							return (Double)(Int32)x[0].Value;
+							return Math.Round(Convert.ToDouble(x[0].Value));
 
 						Int32 l = 0;
 						Int32.TryParse(x[1].ToString(), out l);

@@ -79,6 +79,7 @@ namespace Renlelia.DataSources
 		/// <summary>
 		/// Built with an empty base array; all reads go through overrides or the host row.
 		/// </summary>
+		[Serializable]
 		private class _ItemsOverrides: ItemCollection
 		{
 			public Dictionary<Int32, Item> overrides { get; set; }

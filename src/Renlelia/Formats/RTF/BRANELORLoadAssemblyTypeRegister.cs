@@ -145,6 +145,8 @@ namespace Renlelia.Formats.RTF
         private List<Fragment> fragments;
         private Fragment[] cachedFragments;
         private Plain[] cachedPlainFragments;
+        // Code page in force while this group is parsed; a nested group starts with it.
+        private System.Text.Encoding encoding;
 
         /// <summary>
         /// An "ansicpg" tag in force selects the code page by its numeric parameter; otherwise the
@@ -390,9 +392,9 @@ namespace Renlelia.Formats.RTF
 
             _FragType type = _FragType.None;
 
-            // Local code page used to decode \'hh escapes. It is updated as soon as an "ansicpg"
-            // tag is read.
-            Encoding enc = System.Text.Encoding.Default;
+            // Local code page used to decode \'hh escapes, the parent's in a nested group. It is
+            // updated as soon as an "ansicpg" tag is read.
+            Encoding enc = parent != null ? parent.encoding : System.Text.Encoding.Default;
 
             Func<bool> cb = null;
             // Flushes the buffered token into a fragment and resets the type. While validating, it
@@ -474,12 +476,13 @@ namespace Renlelia.Formats.RTF
 
                 // Line breaks are not content: runs of CR and LF are skipped. Inside a tag they
                 // act as a delimiting space; index is stepped back so the character after the
-                // break is read again.
+                // break is read again. A break at the end gives '\0', and the next round ends
+                // the string.
                 if (c == '\n' || c == '\r')
                 {
                     do
                     {
-                        c = s[++index];
+                        c = ++index < s.Length ? s[index] : '\0';
                     } while (c == '\n' || c == '\r');
 
                     if (type == _FragType.Tag)
@@ -502,6 +505,7 @@ namespace Renlelia.Formats.RTF
                         // Nested groups are parsed without safe mode or validation, so an error
                         // inside a group throws even in safe mode. sourceLength covers the braces,
                         // and the loop's own increment accounts for the minus one.
+                        node.encoding = enc;
                         var newNode = parse(s, index, node, false, false);
                         frags.Add(newNode);
                         index += newNode.sourceLength - 1;
@@ -719,6 +723,8 @@ namespace Renlelia.Formats.RTF
                     if (fragments[i] is Node)
                     {
                         (fragments[i] as Node).RemoveAllTags(name);
+                        // The plain text of this group holds that of the nested one.
+                        cachedPlainFragments = null;
                     }
                     i++;
                 }

@@ -98,16 +98,22 @@ namespace Renlelia.Formats.RTF
                     case '}':
                     case '\\':
                         // Braces and backslash are RTF syntax and get a leading backslash unless
-                        // protection is turned off.
+                        // protection is turned off; a pending separating space goes first.
+                        if (space)
+                        {
+                            sb.Append(" ");
+                            space = false;
+                        }
                         if (!dontProtect)
                             sb.Append('\\');
                         goto default;
                     case '\xa0':
-                        // A no-break space becomes an ordinary space and sets the flag, so the
-                        // next character also gets a space.
+                        // A no-break space becomes an ordinary space, after the separating space
+                        // of a control word.
+                        if (space)
+                            sb.Append(' ');
                         sb.Append(' ');
-                        space = true;
-                        continue;
+                        break;
                     default:
                         if (text[i] > 127 || text[i] < ' ')
                         {

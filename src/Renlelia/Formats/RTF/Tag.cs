@@ -28,7 +28,7 @@ namespace Renlelia.Formats.RTF
             set
             {
                 parameter = value;
-                strprm = value.ToString();
+                strprm = value.ToString(System.Globalization.CultureInfo.InvariantCulture);
             }
         }
 

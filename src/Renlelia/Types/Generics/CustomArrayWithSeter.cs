@@ -23,9 +23,13 @@ namespace Renlelia.Types.Generics
         public T Value
 		{
 			get { return value; }
-			// Setting Value writes back through the parent's indexer, which calls setValue and
-			// raises ValueUpdated again for the same index.
-			set {parent[index] = value;}
+			// Setting Value stores it through the parent's setValue, without raising ValueUpdated
+			// again.
+			set
+			{
+				parent.setValue(index, value);
+				this.value = value;
+			}
 		}       
 
         /// <summary>
@@ -95,7 +99,7 @@ namespace Renlelia.Types.Generics
         /// </summary>
         /// <param name="index">Index of the item being set</param>
         /// <param name="value">New value</param>
-        protected virtual void setValue(int index, T value)
+        protected internal virtual void setValue(int index, T value)
         {
         	// Overrides that store the value should call this base first so the read-only check
         	// still applies.
