@@ -46,7 +46,23 @@ namespace Tests
 				Assert.Equal(72, columns[1].Size);
 				UI.Raise(line, "OnKeyDown", new KeyEventArgs(Keys.Escape));
 				Assert.Equal(50, columns[1].Size);
+				UI.Mouse(line, "OnMouseUp", 140, 5);
+
+				// Escape before any move keeps the width.
+				UI.Mouse(line, "OnMouseDown", 118, 5);
+				UI.Raise(line, "OnKeyDown", new KeyEventArgs(Keys.Escape));
+				Assert.Equal(50, columns[1].Size);
+				UI.Mouse(line, "OnMouseUp", 118, 5);
+
+				// With every column to its left hidden, a press at a column's left edge is a click.
+				columns[0].Visible = false;
+				UI.Mouse(line, "OnMouseDown", 2, 5);
+				UI.Mouse(line, "OnMouseUp", 2, 5);
+				Assert.True(columns[1].Selected);
 			}
+
+			// No list: every column is a default one, and none is hidden.
+			new HorizontalCordLine().ShowAll();
 		}
 
 		[Fact]
@@ -63,6 +79,21 @@ namespace Tests
 				Assert.True(columns[0].Selected && columns[1].Selected && columns[2].Selected);
 				UI.Mouse(line, "OnMouseDown", 70, 5);
 				Assert.False(columns[0].Selected || columns[2].Selected);
+
+				// Past the last column the drag takes the columns up to the last.
+				UI.Mouse(line, "OnMouseMove", 400, 5);
+				UI.Mouse(line, "OnMouseUp", 400, 5);
+				Assert.True(columns[1].Selected && columns[2].Selected);
+				Assert.False(columns[0].Selected);
+
+				// A null entry is a default column that no press takes.
+				line.Columns = new TypesTests.ArrayOf<Column>(columns[0], null, columns[2]);
+				UI.Mouse(line, "OnMouseDown", 120, 5);
+				UI.Mouse(line, "OnMouseMove", 140, 5);
+				UI.Mouse(line, "OnMouseUp", 140, 5);
+				Assert.True(columns[2].Selected);
+				Assert.False(columns[0].Selected);
+				line.ShowAll();
 			}
 		}
 
@@ -97,7 +128,36 @@ namespace Tests
 				UI.Mouse(line, "OnMouseUp", 10, 28);
 				line.ShowAll();
 				Assert.True(rows[1].Visible);
+
+				// Escape before any move keeps the height.
+				UI.Mouse(line, "OnMouseDown", 10, 48);
+				UI.Raise(line, "OnKeyDown", new KeyEventArgs(Keys.Escape));
+				Assert.Equal(20, rows[1].Size);
+				UI.Mouse(line, "OnMouseUp", 10, 48);
+
+				// Past the last row the drag takes the rows up to the last.
+				UI.Mouse(line, "OnMouseDown", 10, 35);
+				UI.Mouse(line, "OnMouseMove", 10, 190);
+				UI.Mouse(line, "OnMouseUp", 10, 190);
+				Assert.True(rows[1].Selected && rows[2].Selected);
+				Assert.False(rows[0].Selected);
+
+				// With every row above hidden, a press at a row's top edge is a click.
+				rows[0].Visible = false;
+				UI.Mouse(line, "OnMouseDown", 10, 2);
+				UI.Mouse(line, "OnMouseUp", 10, 2);
+				Assert.True(rows[1].Selected);
+
+				// A null entry is a default row that no press takes.
+				line.Rows = new TypesTests.ArrayOf<Row>(null, rows[1], rows[2]);
+				UI.Mouse(line, "OnMouseDown", 10, 25);
+				UI.Mouse(line, "OnMouseMove", 10, 45);
+				UI.Mouse(line, "OnMouseUp", 10, 45);
+				Assert.True(rows[1].Selected && rows[2].Selected);
+				line.ShowAll();
 			}
+
+			new VerticalCordLine().ShowAll();
 		}
 
 		[Fact]
@@ -117,6 +177,11 @@ namespace Tests
 				UI.Raise(button, "OnClick", EventArgs.Empty);
 				Assert.Equal(CheckState.Unchecked, button.CheckState);
 				Assert.Equal(2, changes);
+
+				// Docking or layout may squeeze the button to nothing and back.
+				button.Size = new Size(0, 20);
+				button.Size = new Size(60, 20);
+				button.Refresh();
 			}
 		}
 

@@ -102,16 +102,15 @@ namespace Renlelia.GUI
 		public override bool Equals(object obj)
 		{
 			FontDescriptor other = obj as FontDescriptor;
-			// A null or foreign-typed object returns false instead of reaching the throwing
-			// overload below.
+			// A null or foreign-typed object returns false.
 			return other != null && Equals(other);
 		}
 		public bool Equals(FontDescriptor other)
 		{
-			// Passing null to the typed overload throws instead of returning false.
+			// Null is never equal.
 			if (other == null)
 			{
-				throw new ArgumentNullException("other");
+				return false;
 			}
 
 			// Быстрая проверка на равенство ссылок.

@@ -437,10 +437,11 @@ namespace Renlelia.GUI.Controls
 				{
 					thisGraphic.Dispose();
 				}
-				// Disposal covers the regular, indeterminate, checked and glass brushes. The
-				// highlight brush is not disposed here.
+				// Disposal covers the bitmap, the image attributes and every brush.
 				tempImage.Dispose();
+				imageAtrr.Dispose();
 
+				highlightBrush.Dispose();
 				regularBrush.Dispose();
 				indeterminateBrush.Dispose();
 				checkedBrush.Dispose();
@@ -615,13 +616,13 @@ namespace Renlelia.GUI.Controls
 		private void drawCicle(object o)
 		{
 			int i;
-			// Holds the lock for the whole fade, about 10 × 25 ms = 250 ms, so OnResize and
-			// OnPaint block on it for that long.
-			lock(tempImage)
+			// The lock is held for one frame at a time and released for the pause, so OnResize
+			// and OnPaint wait no longer than one frame.
+			try
 			{
-				try
+				for(i = 1; i <= 10; i++)
 				{
-					for(i = 1; i <= 10; i++)
+					lock(tempImage)
 					{
 						// Alpha steps 0.1, 0.2 … 1.0. Each frame is drawn over the previous one,
 						// so the image builds up to fully opaque.
@@ -631,13 +632,13 @@ namespace Renlelia.GUI.Controls
 							new Rectangle(0, 0, this.Width, this.Height),
 							0, 0, this.Width, this.Height,
 							GraphicsUnit.Pixel, imageAtrr);
-
-						Thread.Sleep(25);
 					}
+
+					Thread.Sleep(25);
 				}
-				catch
-				{
-				}
+			}
+			catch
+			{
 			}
 		}
 		/// <summary>
@@ -740,6 +741,13 @@ namespace Renlelia.GUI.Controls
 		/// <param name="e">Аргументы события.</param>
 		protected override void OnResize(EventArgs e)
 		{
+			// A control squeezed to nothing keeps its bitmap and brushes until it has a size
+			// again; there is nothing to paint meanwhile.
+			if (Width == 0 || Height == 0)
+			{
+				base.OnResize(e);
+				return;
+			}
 			// Scaling has to happen before height and width are updated, since scaleBrush divides
 			// by the old size.
 			scaleBrush(highlightBrush as LinearGradientBrush);
@@ -751,21 +759,22 @@ namespace Renlelia.GUI.Controls
 			height = this.Height;
 			width = this.Width;
 
-			// Swapped under the lock so a running fade never draws from a disposed bitmap.
+			// Swapped under the lock so a running fade never draws from a disposed bitmap or on
+			// disposed graphics.
 			lock(tempImage)
 			{
 				tempImage.Dispose();
 
 				tempImage = new Bitmap(Width, Height);
-			}
-			
-			if(thisGraphic != null)
-			{
-				thisGraphic.Dispose();
-			}
 
-			// Recreated at every resize so the screen surface matches the new bounds.
-			thisGraphic = CreateGraphics();
+				if(thisGraphic != null)
+				{
+					thisGraphic.Dispose();
+				}
+
+				// Recreated at every resize so the screen surface matches the new bounds.
+				thisGraphic = CreateGraphics();
+			}
 
 			base.OnResize(e);
 		}

@@ -152,6 +152,12 @@ namespace Renlelia.GUI.Controls
                 for (Int32 i = 0; i < rows.Count; ++i)
                 {
                     Row row = rows[i];
+                    // A null entry is painted as a default row: it takes its height, but no press.
+                    if (row == null)
+                    {
+                        position += 20f;
+                        continue;
+                    }
                     if (!row.Visible) continue;
                     if (position <= e.Y && position + row.Size > e.Y)
                     {
@@ -164,10 +170,11 @@ namespace Renlelia.GUI.Controls
                             if (i > 0 && e.Y - position < 5)
                             {
                                 // Within 5 px of a row's top edge, a press resizes the nearest
-                                // visible row above. The index can end up at -1 if none is
-                                // visible.
-                                do mouseDownIndex--; while (mouseDownIndex >= 0 && !rows[mouseDownIndex].Visible);
-                                resize = true;
+                                // visible row above. If none is visible, the press stays on this
+                                // row.
+                                do mouseDownIndex--; while (mouseDownIndex >= 0 && (rows[mouseDownIndex] == null || !rows[mouseDownIndex].Visible));
+                                if (mouseDownIndex < 0) mouseDownIndex = i;
+                                else resize = true;
                             }
                         }
                     }
@@ -179,6 +186,7 @@ namespace Renlelia.GUI.Controls
                     {
                         // A plain click selects only the pressed row and clears all highlights.
                         // mouseDownIndex stays -1 when the press misses every row.
+                        if (rows[j] == null) continue;
                         rows[j].Selected = mouseDownIndex == j;
                         rows[j].Highlighted = false;
                     }
@@ -207,7 +215,7 @@ namespace Renlelia.GUI.Controls
                 {
                     if (mouseDownIndex == j) continue;
                     Row row = rows[j];
-                    if (!row.Selected || !row.Visible) continue;
+                    if (row == null || !row.Selected || !row.Visible) continue;
 
                     if (s.Visible)
                     {
@@ -234,9 +242,9 @@ namespace Renlelia.GUI.Controls
             if (e.KeyCode == Keys.Escape && resize)
             {
                 // Escape restores the height captured on the first resize move. If nothing moved,
-                // startRowHeight is still -1.
+                // startRowHeight is still -1 and the height has not changed.
                 Row row = rows[mouseDownIndex];
-                row.Size = startRowHeight;
+                if (startRowHeight >= 0) row.Size = startRowHeight;
                 resize = false;
                 mouseDownIndex = -1;
                 Refresh();
@@ -269,7 +277,7 @@ namespace Renlelia.GUI.Controls
 
                     if (position > ClientSize.Height) break;
                 }
-                if (Math.Abs(position - e.Y) < 5 && rows != null && i < rows.Count && rows[i].Sizable) Cursor = Cursors.SizeNS;
+                if (Math.Abs(position - e.Y) < 5 && rows != null && i < rows.Count && rows[i] != null && rows[i].Sizable) Cursor = Cursors.SizeNS;
                 else Cursor = Cursors.Default;
             }
             else
@@ -300,10 +308,17 @@ namespace Renlelia.GUI.Controls
                     {
                         Int32 index = -1;
                         Single position = -Offset;
+                        // Past the last row the last one counts; before the first, index stays -1.
                         for (Int32 i = 0; i < rows.Count; ++i)
                         {
                             Row row = rows[i];
+                            if (row == null)
+                            {
+                                position += 20f;
+                                continue;
+                            }
                             if (!row.Visible) continue;
+                            if (position <= e.Y) index = i;
                             if (position <= e.Y && position + row.Size > e.Y)
                             {
                                 index = i;
@@ -316,6 +331,7 @@ namespace Renlelia.GUI.Controls
                         bool refresh = false;
                         for (Int32 j = 0; j < rows.Count; ++j)
                         {
+                            if (rows[j] == null) continue;
                             if (!refresh)
                             {
                                 // Selection is the inclusive range between the pressed row and the
@@ -336,12 +352,14 @@ namespace Renlelia.GUI.Controls
 
         public override void ShowAll()
         {
+            // Without a row list every row is a default one, and none is hidden.
+            if (rows == null) return;
             bool flag = false;
             for (Int32 i = 0; i < rows.Count; ++i)
             {
                 // If rows other than the pressed one are selected, only the selected rows are
                 // unhidden. Otherwise every row is shown.
-                if (rows[i].Selected && mouseDownIndex != i)
+                if (rows[i] != null && rows[i].Selected && mouseDownIndex != i)
                 {
                     flag = true;
                     break;
@@ -352,14 +370,14 @@ namespace Renlelia.GUI.Controls
             {
                 for (Int32 i = 0; i < rows.Count; ++i)
                 {
-                    if (rows[i].Selected) rows[i].Visible = true;
+                    if (rows[i] != null && rows[i].Selected) rows[i].Visible = true;
                 }
             }
             else
             {
                 for (Int32 i = 0; i < rows.Count; ++i)
                 {
-                    rows[i].Visible = true;
+                    if (rows[i] != null) rows[i].Visible = true;
                 }
             }
 

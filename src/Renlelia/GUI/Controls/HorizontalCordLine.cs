@@ -175,6 +175,13 @@ namespace Renlelia.GUI.Controls
                 for (int i = 0; i < columns.Count; i++)
                 {
                     Column c = columns[i];
+                    // A null entry is painted as a default column: it takes its width, but no
+                    // press.
+                    if (c == null)
+                    {
+                        x += (float)62.5;
+                        continue;
+                    }
                     if (!c.Visible)
                     {
                         continue;
@@ -195,8 +202,17 @@ namespace Renlelia.GUI.Controls
                                 {
                                     mouseDownIndex--;
                                 }
-                                while (mouseDownIndex >= 0 && !columns[mouseDownIndex].Visible);
-                                resize = true;
+                                while (mouseDownIndex >= 0 && (columns[mouseDownIndex] == null || !columns[mouseDownIndex].Visible));
+                                // With every column to the left hidden there is none to resize,
+                                // and the press stays on this column.
+                                if (mouseDownIndex < 0)
+                                {
+                                    mouseDownIndex = i;
+                                }
+                                else
+                                {
+                                    resize = true;
+                                }
                             }
                         }
                     }
@@ -208,6 +224,10 @@ namespace Renlelia.GUI.Controls
                 {
                     for (int i = 0; i < columns.Count; i++)
                     {
+                        if (columns[i] == null)
+                        {
+                            continue;
+                        }
                         columns[i].Selected = mouseDownIndex == i ? true : false;
                         columns[i].Highlighted = false;
                     }
@@ -228,11 +248,15 @@ namespace Renlelia.GUI.Controls
 
         protected override void OnKeyDown(KeyEventArgs e)
         {
-            // Escape puts back the width saved at the start of the drag and ends it.
+            // Escape puts back the width saved at the start of the drag and ends it. Before the
+            // first move nothing is saved, and the width has not changed.
             if (e.KeyCode == Keys.Escape && resize)
             {
                 Column thecolumn = columns[mouseDownIndex];
-                thecolumn.Size = startColumnHeight;
+                if (startColumnHeight >= 0)
+                {
+                    thecolumn.Size = startColumnHeight;
+                }
                 resize = false;
                 mouseDownIndex = -1;
                 Refresh();
@@ -256,7 +280,7 @@ namespace Renlelia.GUI.Controls
                         if (mouseDownIndex != i)
                         {
                             Column c = columns[i];
-                            if (c.Selected && c.Visible)
+                            if (c != null && c.Selected && c.Visible)
                             {
                                 if (thecolumn.Visible)
                                 {
@@ -352,16 +376,25 @@ namespace Renlelia.GUI.Controls
                 {
                     // A drag selects every column between the pressed one and the one under the
                     // pointer, inclusive, in either direction. Example: pressed 2, pointer over 5
-                    // selects 2–5. Over no column, index is -1, so columns 0 through the pressed
-                    // one are selected.
+                    // selects 2–5. Past the last column the last one counts; before the first,
+                    // index is -1, so columns 0 through the pressed one are selected.
                     int index = -1;
                     float x = -Offset;
                     for (int i = 0; i < columns.Count; i++)
                     {
                         Column c = columns[i];
+                        if (c == null)
+                        {
+                            x += (float)62.5;
+                            continue;
+                        }
                         if (!c.Visible)
                         {
                             continue;
+                        }
+                        if (x <= e.X)
+                        {
+                            index = i;
                         }
                         if (x <= e.X && x + c.Size > e.X)
                         {
@@ -378,6 +411,10 @@ namespace Renlelia.GUI.Controls
                     bool refrehNeed = false;
                     for (int i = 0; i < columns.Count; i++)
                     {
+                        if (columns[i] == null)
+                        {
+                            continue;
+                        }
                         if (!refrehNeed)
                         {
                             if (columns[i].Selected != 
@@ -405,10 +442,15 @@ namespace Renlelia.GUI.Controls
         /// </summary>
         public override void ShowAll()
         {
+            // Without a column list every column is a default one, and none is hidden.
+            if (columns == null)
+            {
+                return;
+            }
             bool was = false;
             for (int i = 0; i < columns.Count; i++)
             {
-                if (columns[i].Selected && mouseDownIndex != i)
+                if (columns[i] != null && columns[i].Selected && mouseDownIndex != i)
                 {
                     was = true;
                     break;
@@ -418,7 +460,7 @@ namespace Renlelia.GUI.Controls
             {
                 for (int i = 0; i < columns.Count; i++)
                 {
-                    if (columns[i].Selected)
+                    if (columns[i] != null && columns[i].Selected)
                     {
                         columns[i].Visible = true;
                     }
@@ -428,7 +470,10 @@ namespace Renlelia.GUI.Controls
             {
                 for (int i = 0; i < columns.Count; i++)
                 {
-                    columns[i].Visible = true;
+                    if (columns[i] != null)
+                    {
+                        columns[i].Visible = true;
+                    }
                 }
             }
             mouseDownIndex = -1;

@@ -61,8 +61,8 @@ namespace Renlelia.GUI.Controls
                 graphics.Dispose();
             graphics = CreateGraphics();
             // Allocated before base.OnResize so handlers of Resize already see a buffer matching
-            // the new client size.
-            gbuf = BufferedGraphicsManager.Current.Allocate(graphics, ClientRectangle);
+            // the new client size. An empty client area gets none, and paints the normal way.
+            gbuf = ClientSize.Width == 0 || ClientSize.Height == 0 ? null : BufferedGraphicsManager.Current.Allocate(graphics, ClientRectangle);
             base.OnResize(e);
         }
         /// <summary>
@@ -104,10 +104,13 @@ namespace Renlelia.GUI.Controls
         /// <param name="disposing">Равно true, если используемые управляемые ресурсы должны быть освобождены</param>
         protected override void Dispose(bool disposing)
         {
-            // Only the designer container is released here; the buffer and its Graphics are not
-            // disposed in this method.
+            // The designer container, the buffer and its Graphics are released here.
             if (disposing && (components != null))
                 components.Dispose();
+            if (disposing && gbuf != null)
+                gbuf.Dispose();
+            if (disposing && graphics != null)
+                graphics.Dispose();
             base.Dispose(disposing);
         }
 
