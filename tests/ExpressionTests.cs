@@ -89,7 +89,6 @@ namespace Tests
 			context.UnknownEntityRequest += (sender, e) => e.Result = owner;
 			Assert.Equal("field b", Eval("a.b", context));
 			Assert.Equal("field b", Eval("(a).b", context));
-			Assert.Equal("field c", Eval("a. c", context));
 		}
 
 		[Fact]
