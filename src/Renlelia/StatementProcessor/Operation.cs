@@ -142,9 +142,10 @@ namespace Renlelia.StatementProcessor
 					// which the inner expression starts.
 					string pc = m.Groups[0].Value;
 					// The first character after any whitespace may be a sign.
-					if (pc.TrimStart()[0] == '-' || pc.TrimStart()[0] == '+' || pc.TrimStart()[0] == '!')
+					char sign = pc.TrimStart()[0];
+					if (sign == '-' || sign == '+' || sign == '!')
 					{
-						unary = pc.TrimStart()[0];
+						unary = sign;
 					}
 
 					// The inner expression is parsed from just after the prefix. Its own Code
@@ -192,10 +193,8 @@ namespace Renlelia.StatementProcessor
                 {
                     unary = s[0];
                     s = s.Substring(1);
-                    i = m.Groups[0].Length;
                 }
-                else
-                    i = m.Groups[0].Length;
+                i = m.Groups[0].Length;
                 // An identifier becomes a GetField node with no owner. When evaluated, it looks
                 // the name up in the context.
                 if (Regex.IsMatch(s, @"^\s*[_\$a-zA-Z][_\$a-zA-Z\d]*"))
